@@ -13,3 +13,5 @@ using System.Runtime.InteropServices;
 [assembly: CLSCompliant(false)]
 [assembly: AssemblyVersion("3.0.0.0")]
 [assembly: AssemblyFileVersion("3.0.0.0")]
+[assembly: AssemblyTitle("JALRILOR")]
+[assembly: AssemblyDescription("https://www.example.com/")]

@@ -16,7 +16,7 @@ namespace Teltavan
         public static string WCTrimEnd(string s) { return Str.WCTrim(s, false, true); }
         
         // trim white space or control characters from both start and end
-        public static string WCTrim(string s) { return Str.WCTrim(s, true, true); }
+        public static string WCTrim(this string s) { return Str.WCTrim(s, true, true); }
 
         public static string WCTrim(string s, bool TrimStart, bool TrimEnd)
         {
@@ -812,7 +812,7 @@ namespace Teltavan
         }
 
         // removes the last '/' or '\\' character
-        public static string RemoveEndDirSepChar(string PathName)
+        public static string RemoveEndDirSepChar(this string PathName)
         {
             char ch;
             int len = PathName.Length;

@@ -2,9 +2,9 @@ using System;
 using System.Globalization;
 using System.IO.Ports;
 
-namespace Teltavan.Serial
+namespace Teltavan.File
 { //==========================================================`Teltavan.Serial.Parse`=====
-public static class Parse
+public static partial class Parse
 {
 public static int SerialPortName(string PortName)
 {

@@ -7,7 +7,7 @@ using System.Media;
 using System.Windows.Forms;
 using Teltavan;
 using Zalvolio;
-using Zalvolio.FormUtil;
+using static Zalvolio.FormUtil;
 
 namespace JALRILOR {
     /// <summary>

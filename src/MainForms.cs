@@ -1,0 +1,5 @@
+namespace JALRILOR
+{
+// Which main window AppContext opens next
+public enum MainForms { Start, Comm, End, Exit }
+}	// End of namespace
