@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
 
@@ -13,7 +15,17 @@ public enum SerialType { None, Tcp, ComNet, ComAlt }
 public class SerialStream : Stream
 {
 public SerialStream(int RecBufSize, int TraBufSize) { throw new NotImplementedException("Download from the logger: SerialStream, StructAT40, the Communicate window and the logger stand-in"); }
-public static string[] GetParsedPortNames() { throw new NotImplementedException("Build, README, .ci/run, and a working start to the main window (do this first)"); }
+// Serial port names COMn of this computer, sorted by number
+public static string[] GetParsedPortNames()
+{
+var Ports = new List<int>();
+foreach (var Name in System.IO.Ports.SerialPort.GetPortNames())
+{	var Port = Teltavan.File.Parse.SerialPortName(Name);
+	if (Port > 0 && !Ports.Contains(Port)) Ports.Add(Port);
+}
+Ports.Sort();
+return Ports.ConvertAll(Port => "COM" + Port.ToString(CultureInfo.InvariantCulture)).ToArray();
+}
 public void StartSerialTcp(Socket s, string HostName) { throw new NotImplementedException("Download from the logger: SerialStream, StructAT40, the Communicate window and the logger stand-in"); }
 public void SetTcpUdpTimeout(int TraTimeout, int RecTimeout) { throw new NotImplementedException("Download from the logger: SerialStream, StructAT40, the Communicate window and the logger stand-in"); }
 public void StartSerialComm(bool Alternative, int Port, bool HalfDuplex, int Baud, int DataBits, Parity Par, StopBits Stop, bool CtsFlow, bool DsrFlow, RtsCtrl Rts, DtrCtrl Dtr, int x, int RecTimeout, int RecQueue, int TraQueue) { throw new NotImplementedException("Download from the logger: SerialStream, StructAT40, the Communicate window and the logger stand-in"); }
