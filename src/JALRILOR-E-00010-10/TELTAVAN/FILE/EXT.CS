@@ -14,8 +14,21 @@ namespace Teltavan.File {
         public static long LimitFileSizeLong(long Size) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
         public static int SystemANSICodePage { get { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); } }
         public static int CodePageUse(int CodePage) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
-        public static bool Exist(string Name, bool Dir, bool File, bool x) { throw new NotImplementedException("Build, README, .ci/run, and a working start to the main window (do this first)"); }
-        public static bool ReadAll(Stream strm, byte[] Buffer, int Offset, int Count) { throw new NotImplementedException("Build, README, .ci/run, and a working start to the main window (do this first)"); }
-        public static void WriteAllText(string FileName, string Text, Txt.BomCode Bom, int CodePage) { throw new NotImplementedException("Build, README, .ci/run, and a working start to the main window (do this first)"); }
+        public static bool Exist(string Name, bool Dir, bool File, bool x) { return (Dir && Directory.Exists(Name)) || (File && System.IO.File.Exists(Name)); }
+        public static bool ReadAll(Stream strm, byte[] Buffer, int Offset, int Count) {
+            for (int n; Count > 0; Offset += n, Count -= n)
+                if ((n = strm.Read(Buffer, Offset, Count)) <= 0) return false;
+            return true;
+        }
+        public static void WriteAllText(string FileName, string Text, Txt.BomCode Bom, int CodePage) {
+            using (FileStream fs = new FileStream(FileName, FileMode.Create, FileAccess.Write, FileShare.Read)) {
+                Txt txt = new Txt(fs);
+                txt.BomWrite(Bom);
+                txt.SetEncoding(Txt.BomCreateEncoding(Bom, CodePage));
+                txt.StartWrite();
+                txt.Write(Text);
+                txt.Dispose();
+            }
+        }
     }
 }

@@ -178,7 +178,7 @@ namespace JALRILOR {
                     DrawUtil.GetWindowsFormSizeSel(dudZoom.SelectedIndex, true);
             Program.ZoomRestart = true;
             Program.MainForm = MainForms.Start;
-            Close();
+            BeginInvoke(new MethodInvoker(Close));
         }
 
         private void cbxSerialPort_Init(string[] PortNames) {
