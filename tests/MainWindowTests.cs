@@ -62,9 +62,8 @@ public class MainWindowTests
 			Assert.Equal(new[] { "de-DE", "dd.MM.yyyy", ";", "," }, new[] { c.Name, c.DateFormat, c.ValueSeparator, c.DecimalSymbol });
 			Assert.Equal(",", Ctl<ComboBox>(f, "cbxDecimalSymbol").Text);
 			ComboBox Date = Ctl<ComboBox>(f, "cbxDateFormat");
-			Date.SelectedValue = Global.DefDateFormat;
-			Assert.Equal(Global.DefDateFormat, c.DateFormat);
-			Assert.Equal(Global.DateTimeSample.ToString("yyyy-MM-dd"), Date.Text);
+			Date.SelectedIndex = Date.FindStringExact(Global.DateTimeSample.ToString("yyyy-MM-dd"));
+			Assert.Equal("yyyy-MM-dd", c.DateFormat);
 			Ctl<ComboBox>(f, "cbxCulture").SelectedValue = "th-TH";
 			Assert.Equal(CalOpt.CalTypes.ThaiBuddhist, c.Calendar);
 			Assert.Equal("Thai Buddhist", Ctl<ComboBox>(f, "cbxCalendar").Text);

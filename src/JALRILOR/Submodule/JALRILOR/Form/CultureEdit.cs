@@ -55,11 +55,11 @@ namespace JALRILOR {
             cbx.Text = TextEscape(Value, true);
         }
 
-        // The culture's date or time patterns and the ISO one, shown as samples
+        // The culture's date or time patterns and the ISO one, shown as samples (one pattern per sample)
         private void InitFormat(ComboBox cbx, char Kind, string Iso, string Value) {
             List<DataSource<string>> List = new List<DataSource<string>>();
             foreach (string f in new List<string>(CultInfo.DateTimeFormat.GetAllDateTimePatterns(Kind)) { Iso })
-                if (!List.Exists(d => d.Value == f)) List.Add(new DataSource<string>(Global.DateTimeSample.ToString(f, CultInfo), f));
+                DataSource<string>.AddMissing(List, new DataSource<string>(Global.DateTimeSample.ToString(f, CultInfo), f));
             Init(cbx, List, Value, Global.DateTimeSample.ToString(Value, CultInfo));
         }
 
