@@ -1,19 +1,88 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 
 namespace Teltavan.File {
     public static class Ext {
         public class OpenBusyClass { public long TickStart; }
         public delegate bool OpenBusyDelegate(ref OpenBusyClass OpenBusy);
-        public static bool OpenBusyDefault(ref OpenBusyClass OpenBusy) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
-        public static Strm Open(this string FileName, FileMode Mode, FileAccess Access, FileShare Share) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
-        public static Strm Open(string FileName, FileMode Mode, FileAccess Access, FileShare Share, int BufferSize, FileOptions Options, OpenBusyDelegate OpenBusyMethod) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
-        public static SafeFileHandle CreateFile(string FileName, FileMode Mode, FileAccess Access, FileShare Share, FileOptions Options, OpenBusyDelegate OpenBusyMethod) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
-        public static int LimitFileSizeInt(long Size) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
-        public static long LimitFileSizeLong(long Size) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
-        public static int SystemANSICodePage { get { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); } }
-        public static int CodePageUse(int CodePage) { throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template"); }
+        // Wait a short while, giving up after six seconds
+        public static bool OpenBusyDefault(ref OpenBusyClass OpenBusy) {
+            long tick = DateTime.UtcNow.Ticks;
+            if (OpenBusy == null) {
+                OpenBusy = new OpenBusyClass();
+                OpenBusy.TickStart = tick;
+            } else if (tick - OpenBusy.TickStart > 60000000L) {
+                return false;
+            }
+            System.Threading.Thread.Sleep(50);
+            return true;
+        }
+
+        public static Strm Open(this string FileName, FileMode Mode, FileAccess Access, FileShare Share) {
+            return Open(FileName, Mode, Access, Share, 4096, FileOptions.None, new OpenBusyDelegate(OpenBusyDefault));
+        }
+
+        public static Strm Open(string FileName, FileMode Mode, FileAccess Access, FileShare Share, int BufferSize, FileOptions Options, OpenBusyDelegate OpenBusyMethod) {
+            OpenBusyClass busy = null;
+            while (true) {
+                try {
+                    return new Strm(FileName, Mode, Access, Share, BufferSize, Options);
+                } catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException) {
+                    if (!IsBusy(ex.HResult & 0xFFFF, FileName, ref busy, OpenBusyMethod)) {
+                        API.ThrowWin32Error(ex.HResult & 0xFFFF, string.Format(TeltavanRes.CreateOpenFileErrorName, FileName));
+                    }
+                }
+            }
+        }
+
+        // Raw handle for kernel32 calls only; FileOptions.Asynchronous is FILE_FLAG_OVERLAPPED
+        public static SafeFileHandle CreateFile(string FileName, FileMode Mode, FileAccess Access, FileShare Share, FileOptions Options, OpenBusyDelegate OpenBusyMethod) {
+            OpenBusyClass busy = null;
+            while (true) {
+                SafeFileHandle h = API.CreateFileW(FileName, (uint)((int)Access & 1) << 31 | (uint)((int)Access & 2) << 29, Share, IntPtr.Zero, Mode, Options, IntPtr.Zero);
+                if (!h.IsInvalid) {
+                    return h;
+                }
+                int err = Marshal.GetLastWin32Error();
+                if (!IsBusy(err, FileName, ref busy, OpenBusyMethod)) {
+                    API.ThrowWin32Error(err, string.Format(TeltavanRes.CreateOpenFileErrorName, FileName));
+                }
+            }
+        }
+
+        // Sharing or lock violation: wait through OpenBusyMethod, or throw when it gives up
+        private static bool IsBusy(int Err, string FileName, ref OpenBusyClass Busy, OpenBusyDelegate OpenBusyMethod) {
+            if (Err != 32 && Err != 33) {
+                return false;
+            }
+            if (!OpenBusyMethod(ref Busy)) {
+                throw new Win32OpenBusyException(string.Format(TeltavanRes.CreateOpenFileErrorName, FileName), unchecked((int)0x80070000) | Err);
+            }
+            return true;
+        }
+
+        public static int LimitFileSizeInt(long Size) {
+            if (Size > int.MaxValue) {
+                throw new IOException(string.Format(TeltavanRes.FileSizeMaxMB, int.MaxValue >> 20));
+            }
+            return (int)Size;
+        }
+
+        public static long LimitFileSizeLong(long Size) {
+            if (Size > (16L << 40)) {
+                throw new IOException(string.Format(TeltavanRes.FileSizeMaxTB, 16));
+            }
+            return Size;
+        }
+
+        public static int SystemANSICodePage { get { return System.Text.Encoding.Default.CodePage; } }
+
+        public static int CodePageUse(int CodePage) {
+            return (CodePage == 0) ? SystemANSICodePage : CodePage;
+        }
+
         public static bool Exist(string Name, bool Dir, bool File, bool x) { throw new NotImplementedException("Build, README, .ci/run, and a working start to the main window (do this first)"); }
         public static bool ReadAll(Stream strm, byte[] Buffer, int Offset, int Count) { throw new NotImplementedException("Build, README, .ci/run, and a working start to the main window (do this first)"); }
         public static void WriteAllText(string FileName, string Text, Txt.BomCode Bom, int CodePage) { throw new NotImplementedException("Build, README, .ci/run, and a working start to the main window (do this first)"); }
