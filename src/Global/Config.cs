@@ -55,7 +55,17 @@ if (!Enum.IsDefined(typeof(Format.EncodeEnum), Encode)) Encode = Format.EncodeEn
 
 public bool Verify(string CfgKey)
 {
-throw new NotImplementedException("Configuration file: read, verify, save on exit, first run and template");
+switch (CfgKey)
+	{
+	case "WindowsFormSize":	return Format.VerifyMinMax(WindowsFormSize, 6, 48);
+	case "BaudRate":	return Format.VerifyMinMax(BaudRate, 150, 38400) && (BaudRate % 150 == 0) && ((BaudRate / 150) & (BaudRate / 150 - 1)) == 0;
+	case "TimeAdjust":	return Format.VerifyMinMax(TimeAdjust, -24f, 24f);
+	case "OutputCulture.Name":
+		if (string.IsNullOrEmpty(OutputCulture.Name) || OutputCulture.Name == "-" || OutputCulture.Name == ".") return true;
+		try { new System.Globalization.CultureInfo(OutputCulture.Name, false); } catch (ArgumentException) { return false; }
+		return true;
+	}
+return true;
 }
 
 }	// End of class Config
