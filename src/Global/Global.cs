@@ -167,7 +167,7 @@ try
 				Cfg.OutputCulture.Calendar		= RemovedCfg.Calendar;
 				Cfg.OutputCulture.DateFormat	= RemovedCfg.DateFormat;
 				Cfg.OutputCulture.TimeSeparator	= RemovedCfg.TimeSeparator;
-				Cfg.OutputCulture.TimeFormat	= RemovedCfg.TimeSeparator;
+				Cfg.OutputCulture.TimeFormat	= DefTimeFormat;
 				Cfg.OutputCulture.ValueSeparator	= RemovedCfg.ValueSeparator;
 				Cfg.OutputCulture.DecimalSymbol	= RemovedCfg.DecimalSymbol;
 				}

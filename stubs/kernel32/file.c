@@ -33,7 +33,8 @@ void *CreateFileW(const WCHAR *name, DWORD access, DWORD share, void *sa, DWORD 
 	return (void *)(intptr_t)fd;
 }
 
-BOOL CloseHandle(void *h) { return close(fd_of(h)) ? fail_errno() : 1; }
+/* Events and timers (pointers) stay: sync.c never frees them */
+BOOL CloseHandle(void *h) { return ((uintptr_t)h > 0x7FFFFFFF || !close(fd_of(h))) ? 1 : fail_errno(); }
 
 static BOOL rw_file(void *h, void *buf, DWORD n, DWORD *done, OVERLAPPED *ov, int wr)
 {
