@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -13,11 +14,20 @@ namespace JALRILOR.Tests
 public class SerialStreamTests : IDisposable
 {
 TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
-SerialStream ss = new SerialStream(4096, 4096);
+SerialStream ss;
 Socket Peer;
 
+// xunit runs a shadow copy of JALRILOR.exe, and Mono looks for the kernel32 stand-in beside it
+// (before SerialStream's methods are compiled: Mono binds their DllImports then)
+public static void CopyKernel32()
+{
+var Lib = Path.Combine(Path.GetDirectoryName(typeof(SerialStream).Assembly.Location), "libkernel32.so");
+if (!File.Exists(Lib)) File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libkernel32.so"), Lib);
+}
 public SerialStreamTests()
 {
+CopyKernel32();
+ss = new SerialStream(4096, 4096);
 Listener.Start();
 ss.StartSerialTcp(SockExt.TcpConnect("127.0.0.1", ((IPEndPoint)Listener.LocalEndpoint).Port), "127.0.0.1");
 ss.SetTcpUdpTimeout(100, 300);
@@ -94,6 +104,51 @@ var t0 = Environment.TickCount;
 ss.FlushRec(3000, 5000, false);
 Assert.True(Environment.TickCount - t0 < 1000);
 Assert.Equal(TeltavanRes.SerialTcpClosed, Assert.Throws<IOException>(() => ss.UpdateStatus(true)).Message);
+}
+}
+// The alternative serial mode through the kernel32 stand-in on a socat pty COM7 in the working folder
+public class SerialStreamComAltTests
+{
+[Fact]
+public void AlternativeSerialOnPty()
+{
+SerialStreamTests.CopyKernel32();
+var Listener = new TcpListener(IPAddress.Loopback, 0);
+Listener.Start();
+var Socat = Process.Start(new ProcessStartInfo("socat", "pty,link=COM7,raw,echo=0 tcp:127.0.0.1:"
+  + ((IPEndPoint)Listener.LocalEndpoint).Port) { UseShellExecute = false });
+var Peer = Listener.AcceptSocket();
+var ss = new SerialStream(4096, 4096);
+try
+{
+	ss.StartSerialComm(true, 7, false, 9600, 8, Parity.None, StopBits.One, false, false, RtsCtrl.Enable, DtrCtrl.Enable, 0, 300, 4096, 4096);
+	ss.UpdateStatus(false);
+	ss.ClearComErr();
+	ss.FlushTraDevTimeout = 1000;
+	ss.Write(new byte[] { 0xAD, 0x20, 0x0A }, 0, 3);
+	ss.PurgeRec();
+	ss.Flush();
+	var b = new byte[8];
+	var n = 0;
+	while (n < 3) n += Peer.Receive(b, n, 8 - n, SocketFlags.None);
+	Assert.Equal(new byte[] { 0xAD, 0x20, 0x0A }, new ArraySegment<byte>(b, 0, 3));
+	Peer.Send(new byte[] { 0xB4, 0x0D, 0xFF });
+	for (int i = 0; i < 200 && ss.RecAvailable < 3; i++) { Thread.Sleep(10); ss.UpdateStatus(true); }
+	Assert.Equal(3, ss.RecAvailable);
+	Assert.Equal(0xB4, ss.ReadByte());
+	ss.UpdateStatus(true);
+	Assert.Equal(2, ss.RecAvailable);
+	Assert.False(ss.GetComErrAndClear().IsAnyError);
+	ss.FlushRec(100, 1000, true);
+	Assert.Equal(TeltavanRes.SerialReceiveTimeout, Assert.Throws<TimeoutException>(() => ss.ReadByte()).Message);
+}
+finally
+{
+	ss.Dispose();
+	Peer.Close();
+	if (!Socat.WaitForExit(3000)) Socat.Kill();
+	Listener.Stop();
+}
 }
 }
 }
