@@ -1,6 +1,7 @@
 /* kernel32 stand-in: serial comm functions on a tty or pty handle (handle = fd), with termios.
    On a pseudo terminal, the modem-line calls the pty refuses are ignored: no line errors, no
-   modem signals. Read timeouts become VMIN/VTIME, so a plain read() keeps them. */
+   modem signals; once its other side has closed (EIO), it stays, silent, like a port without
+   a cable. Read timeouts become VMIN/VTIME, so a plain read() keeps them. */
 #include <stdint.h>
 #include <termios.h>
 #include <sys/ioctl.h>
@@ -21,7 +22,7 @@ static const struct { DWORD baud; speed_t speed; } Speeds[] = { {300, B300}, {60
 static struct serial_icounter_struct Counts[256];	/* line error counts at the last call, by fd */
 
 static BOOL fail(void) { return k32_fail(k32_win32_error(errno)); }
-static int refused(void) { return errno == EINVAL || errno == ENOTTY; }
+static int refused(void) { return errno == EINVAL || errno == ENOTTY || errno == EIO; }
 
 /* Queue sizes are the kernel's; this checks the handle and starts the error counts. */
 BOOL SetupComm(void *h, DWORD in, DWORD out)
@@ -107,7 +108,7 @@ BOOL ClearCommError(void *h, DWORD *errors, COMSTAT *stat)
 	struct serial_icounter_struct c, *o;
 	int in = 0, out = 0;
 	DWORD e = 0;
-	if (ioctl(FD(h), FIONREAD, &in) || ioctl(FD(h), TIOCOUTQ, &out)) return fail();
+	if ((ioctl(FD(h), FIONREAD, &in) || ioctl(FD(h), TIOCOUTQ, &out)) && !refused()) return fail();
 	if (FD(h) < 256 && !ioctl(FD(h), TIOCGICOUNT, &c)) {
 		o = &Counts[FD(h)];
 		e = (c.buf_overrun != o->buf_overrun) | (c.overrun != o->overrun) << 1 | (c.parity != o->parity) << 2

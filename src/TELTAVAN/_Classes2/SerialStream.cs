@@ -84,7 +84,6 @@ else
 	t.ReadTotalTimeoutConstant = RecTimeout;
 	t.WriteTotalTimeoutConstant = TraTimeout;
 	Check(API.SetCommTimeouts(h, ref t), TeltavanRes.SerialSetCommTimeoutsError);
-	Check(API.PurgeComm(h, API.PURGE_ALL), TeltavanRes.SerialPurgeRecError);
 }
 Finished = false;
 }
@@ -307,7 +306,7 @@ private const string kernel32dll = "kernel32.dll";
 
 	public const uint GENERIC_READ = 0x80000000, GENERIC_WRITE = 0x40000000;
 	public const int OPEN_EXISTING = 3, CE_BREAK = 0x10, MS_RLSD_ON = 0x80;
-	public const int PURGE_RXABORT = 2, PURGE_RXCLEAR = 8, PURGE_ALL = 15;
+	public const int PURGE_RXABORT = 2, PURGE_RXCLEAR = 8;
 	public static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
 	[StructLayout(LayoutKind.Sequential)] public struct DCB
