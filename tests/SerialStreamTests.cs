@@ -17,16 +17,8 @@ TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
 SerialStream ss;
 Socket Peer;
 
-// xunit runs a shadow copy of JALRILOR.exe, and Mono looks for the kernel32 stand-in beside it
-// (before SerialStream's methods are compiled: Mono binds their DllImports then)
-public static void CopyKernel32()
-{
-var Lib = Path.Combine(Path.GetDirectoryName(typeof(SerialStream).Assembly.Location), "libkernel32.so");
-if (!File.Exists(Lib)) File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libkernel32.so"), Lib);
-}
 public SerialStreamTests()
 {
-CopyKernel32();
 ss = new SerialStream(4096, 4096);
 Listener.Start();
 ss.StartSerialTcp(SockExt.TcpConnect("127.0.0.1", ((IPEndPoint)Listener.LocalEndpoint).Port), "127.0.0.1");
@@ -112,7 +104,6 @@ public class SerialStreamComAltTests
 [Fact]
 public void AlternativeSerialOnPty()
 {
-SerialStreamTests.CopyKernel32();
 var Listener = new TcpListener(IPAddress.Loopback, 0);
 Listener.Start();
 var Socat = Process.Start(new ProcessStartInfo("socat", "pty,link=COM7,raw,echo=0 tcp:127.0.0.1:"
