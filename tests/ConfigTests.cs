@@ -24,12 +24,6 @@ public class ConfigTests
 	static readonly string Template = Path.Combine(BinDir, Global.CfgNewFile);
 	static string Shown;
 
-	// xunit runs a shadow copy of JALRILOR.exe: the kernel32 stand-in must sit beside it too
-	static ConfigTests()
-	{
-		File.Copy(Path.Combine(BinDir, "libkernel32.so"), Path.Combine(Path.GetDirectoryName(typeof(Global).Assembly.Location), "libkernel32.so"), true);
-	}
-
 	// Starts as "JALRILOR.exe CfgFile"; an error box is closed and its text kept in Shown
 	static bool Load(string Text)
 	{
